@@ -1,0 +1,9 @@
+namespace Coordinates
+{
+    internal struct Point3D
+    {
+        public int X;
+        public int Y;
+        public int Z;
+    }
+}

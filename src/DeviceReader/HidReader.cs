@@ -1,0 +1,183 @@
+using System;
+using System.Collections.Generic;
+using System.Runtime.CompilerServices;
+using TELTAVIK;
+using OcusGNY1F8iiHWGacM;
+using x6gKlEgcB22rtIP26D;
+using StatusEvents;
+using ReportEvents;
+
+namespace DeviceReader
+{
+    internal class HidReader
+    {
+        public int timeoutMs;
+
+        private HidDevice hidDevice;
+
+        public HidDeviceInfo selectedDevice;
+
+        private List<HidDeviceInfo> deviceList;
+
+        public byte[] inputBuffer;
+
+        public List<byte> responseData;
+
+        private EventHandler<ReportEventArgs> dataReceivedHandler;
+
+        public event EventHandler<StatusEventArgs> ReportReceived;
+
+        public bool IsConnected
+        {
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            get
+            {
+                return hidDevice != null && hidDevice.bnEBPpVWPE();
+            }
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public HidReader(EventHandler<ReportEventArgs> handler)
+        {
+            timeoutMs = 2000;
+            deviceList = new List<HidDeviceInfo>();
+            inputBuffer = new byte[64];
+            responseData = new List<byte>();
+            InitializeDevice(handler);
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        private void InitializeDevice(EventHandler<ReportEventArgs> handler)
+        {
+            hidDevice = new HidDevice();
+            hidDevice.JPkBX5QW48.SetReportID(0);
+            hidDevice.burBSnXVq2(handler);
+            dataReceivedHandler = handler;
+            hidDevice.pvKBcYHmPl(OnDeviceReport);
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public void ConnectDevice()
+        {
+            if (selectedDevice == null)
+            {
+                Console.WriteLine(VDOB4AXK8uvvKXKILw.StringResources.XFBYctEOw9(202));
+            }
+            else if (hidDevice.bnEBPpVWPE())
+            {
+                hidDevice.sYhBQMipEZ();
+                Console.WriteLine(VDOB4AXK8uvvKXKILw.StringResources.XFBYctEOw9(218));
+            }
+            else
+            {
+                hidDevice.UKoB1FM2Qi(selectedDevice.DevicePath);
+                Console.WriteLine(VDOB4AXK8uvvKXKILw.StringResources.XFBYctEOw9(230));
+            }
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public void DisconnectDevice()
+        {
+            if (selectedDevice == null)
+            {
+                Console.WriteLine(VDOB4AXK8uvvKXKILw.StringResources.XFBYctEOw9(202));
+            }
+            else if (hidDevice.bnEBPpVWPE())
+            {
+                hidDevice.sYhBQMipEZ();
+                Console.WriteLine(VDOB4AXK8uvvKXKILw.StringResources.XFBYctEOw9(218));
+            }
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        private void RecreateDevice()
+        {
+            hidDevice = new HidDevice();
+            hidDevice.JPkBX5QW48.SetReportID(0);
+            hidDevice.burBSnXVq2(dataReceivedHandler);
+            hidDevice.pvKBcYHmPl(OnDeviceReport);
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public ChannelResult FindDevices()
+        {
+            if (hidDevice != null)
+            {
+                hidDevice.sYhBQMipEZ();
+            }
+            RecreateDevice();
+            if (hidDevice.bnEBPpVWPE())
+            {
+                Console.WriteLine(VDOB4AXK8uvvKXKILw.StringResources.XFBYctEOw9(242));
+                ConnectDevice();
+            }
+            deviceList = hidDevice.b04B5yHx6Z();
+            if (deviceList != null && deviceList.Count != 0)
+            {
+                selectedDevice = deviceList[0];
+                Console.WriteLine(VDOB4AXK8uvvKXKILw.StringResources.XFBYctEOw9(270));
+            }
+            else
+            {
+                Console.WriteLine(VDOB4AXK8uvvKXKILw.StringResources.XFBYctEOw9(284));
+                return ChannelResult.DeviceNotFound;
+            }
+            if (!hidDevice.bnEBPpVWPE())
+            {
+                ConnectDevice();
+            }
+            return ChannelResult.Success;
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        internal ChannelResult WriteReport(byte[] data, int length)
+        {
+            responseData.Clear();
+            if (!hidDevice.bnEBPpVWPE())
+            {
+                return ChannelResult.NotConnected;
+            }
+            HidReportData report = new HidReportData();
+            report.SetReportID(0);
+            int copyLength = 0;
+            copyLength = ((length <= report.reportBuffer.Length - 1) ? length : (report.reportBuffer.Length - 1));
+            Buffer.BlockCopy(data, 0, report.reportBuffer, 1, copyLength);
+            return hidDevice.WegB3FC1Cr(report);
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        internal void OnDeviceReport(object sender, StatusEventArgs e)
+        {
+            ReportReceived?.Invoke(this, e);
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public override string ToString()
+        {
+            return selectedDevice.ToString();
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public static bool Delay(int milliseconds)
+        {
+            DateTime start = DateTime.Now;
+            double elapsed = 0.0;
+            do
+            {
+                elapsed = (DateTime.Now - start).TotalMilliseconds;
+            }
+            while (elapsed < (double)milliseconds);
+            return true;
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public void ReleaseDevice()
+        {
+            if (hidDevice.bnEBPpVWPE())
+            {
+                hidDevice.sYhBQMipEZ();
+                Console.WriteLine(VDOB4AXK8uvvKXKILw.StringResources.XFBYctEOw9(218));
+            }
+        }
+    }
+}

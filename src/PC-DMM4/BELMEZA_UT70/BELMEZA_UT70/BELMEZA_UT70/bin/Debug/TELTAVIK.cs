@@ -1,0 +1,517 @@
+using System;
+using System.Collections.Generic;
+using System.Threading;
+using TELTAVIK;
+using OcusGNY1F8iiHWGacM;
+using ReportEvents;
+using DeviceReader;
+
+namespace TELTAVIK
+{
+	public class Parameter
+	{
+		private byte cellPower;
+
+		private byte inputVoltage;
+
+		private byte upperVoltage;
+
+		private byte averageValue;
+
+		private byte highVoltage;
+
+		private byte sampleNumber;
+
+		private byte nominalMode;
+
+		private byte noiseSetting;
+
+		private byte colorValue;
+
+		private byte themeIndex;
+
+		private int voltage;
+
+		private int current;
+
+		private ushort dischargePower;
+
+		private ushort dischargeMode;
+
+		private string devSN;
+
+		private List<byte> dataBytes;
+
+		private float wattHours;
+
+		private float ampHours;
+
+		private byte fastChargeQN;
+
+		private byte fastChargeM;
+
+		private string fastChargeStr;
+
+		private float[] frequencyTable;
+
+		public ushort Frequency;
+
+		public string DevSN
+		{
+			get
+			{
+				return devSN;
+			}
+			set
+			{
+				devSN = value;
+			}
+		}
+
+		public byte CellPower
+		{
+			get
+			{
+				return cellPower;
+			}
+			set
+			{
+				cellPower = value;
+			}
+		}
+
+		public byte InputVoltage
+		{
+			get
+			{
+				return inputVoltage;
+			}
+			set
+			{
+				inputVoltage = value;
+			}
+		}
+
+		public byte UpperVoltage
+		{
+			get
+			{
+				return upperVoltage;
+			}
+			set
+			{
+				upperVoltage = value;
+			}
+		}
+
+		public byte AverageValue
+		{
+			get
+			{
+				return averageValue;
+			}
+			set
+			{
+				averageValue = value;
+			}
+		}
+
+		public byte HighVoltage
+		{
+			get
+			{
+				return highVoltage;
+			}
+			set
+			{
+				highVoltage = value;
+			}
+		}
+
+		public byte SampleNumber
+		{
+			get
+			{
+				return sampleNumber;
+			}
+			set
+			{
+				sampleNumber = value;
+			}
+		}
+
+		public byte NominalMode
+		{
+			get
+			{
+				return nominalMode;
+			}
+			set
+			{
+				nominalMode = value;
+			}
+		}
+
+		public byte NoiseSetting
+		{
+			get
+			{
+				return noiseSetting;
+			}
+			set
+			{
+				noiseSetting = value;
+			}
+		}
+
+		public int Voltage
+		{
+			get
+			{
+				return voltage;
+			}
+			set
+			{
+				voltage = value;
+			}
+		}
+
+		public int Current
+		{
+			get
+			{
+				return current;
+			}
+			set
+			{
+				current = value;
+			}
+		}
+
+		public ushort DischargePower
+		{
+			get
+			{
+				return dischargePower;
+			}
+			set
+			{
+				dischargePower = value;
+			}
+		}
+
+		public ushort DischargeMode
+		{
+			get
+			{
+				return dischargeMode;
+			}
+			set
+			{
+				dischargeMode = value;
+			}
+		}
+
+		public float WattHours
+		{
+			get
+			{
+				return wattHours;
+			}
+			set
+			{
+				wattHours = value;
+			}
+		}
+
+		public float AmpHours
+		{
+			get
+			{
+				return ampHours;
+			}
+			set
+			{
+				ampHours = value;
+			}
+		}
+
+		public byte ColorValue
+		{
+			get
+			{
+				return colorValue;
+			}
+			set
+			{
+				colorValue = value;
+			}
+		}
+
+		public byte ThemeIndex
+		{
+			get
+			{
+				return themeIndex;
+			}
+			set
+			{
+				themeIndex = value;
+			}
+		}
+
+		internal List<byte> GetDataBytes()
+		{
+			return dataBytes;
+		}
+
+		internal void SetDataBytes(List<byte> value)
+		{
+			dataBytes = value;
+		}
+
+		public byte FastCharge_QN
+		{
+			get
+			{
+				return fastChargeQN;
+			}
+			set
+			{
+				fastChargeQN = value;
+			}
+		}
+
+		public byte FastCharge_M
+		{
+			get
+			{
+				return fastChargeM;
+			}
+			set
+			{
+				fastChargeM = value;
+			}
+		}
+
+		public string FastCharge_str
+		{
+			get
+			{
+				return fastChargeStr;
+			}
+			set
+			{
+				fastChargeStr = value;
+			}
+		}
+
+		public Parameter()
+		{
+			frequencyTable = new float[6]
+			{
+			250f,
+			100f,
+			20f,
+			5f,
+			2f,
+			1f
+			};
+		}
+
+		public float LookupFrequency()
+		{
+			if (Frequency >= 0 && Frequency <= 5)
+			{
+				return frequencyTable[Frequency];
+			}
+			return 250f;
+		}
+	}
+}
+namespace Serial
+{
+	internal class DeviceLink
+	{
+		public HidReader Link;
+
+		private List<byte> receiveBuffer;
+
+		private bool paused;
+
+		private EventHandler statusChanged;
+
+		private EventHandler frameReceived;
+
+		private string[] portNames;
+
+		private List<byte> pendingBytes;
+
+		private object syncRoot;
+
+		public FrameEntity Frame;
+
+		public HidReader Transport;
+
+		public bool HasNewData;
+
+		public byte[] LastBuffer;
+
+		private byte[] workBuffer;
+
+		public List<byte> GetReceiveBuffer()
+		{
+			return receiveBuffer;
+		}
+
+		public void SetReceiveBuffer(List<byte> b)
+		{
+			receiveBuffer = b;
+		}
+
+		public bool GetPaused()
+		{
+			return paused;
+		}
+
+		public void SetPaused(bool b)
+		{
+			paused = b;
+		}
+
+		public void AddStatusChanged(EventHandler b)
+		{
+			EventHandler eventHandler = statusChanged;
+			while (true)
+			{
+				EventHandler eventHandler2 = eventHandler;
+				EventHandler eventHandler3 = (EventHandler)Delegate.Combine(eventHandler2, b);
+				eventHandler = Interlocked.CompareExchange(ref statusChanged, eventHandler3, eventHandler2);
+				if (eventHandler == eventHandler2)
+				{
+					break;
+				}
+			}
+		}
+
+		public void RemoveStatusChanged(EventHandler b)
+		{
+			EventHandler eventHandler = statusChanged;
+			while (true)
+			{
+				EventHandler eventHandler2 = eventHandler;
+				EventHandler eventHandler3 = (EventHandler)Delegate.Remove(eventHandler2, b);
+				eventHandler = Interlocked.CompareExchange(ref statusChanged, eventHandler3, eventHandler2);
+				if (eventHandler == eventHandler2)
+				{
+					break;
+				}
+			}
+		}
+
+		public void AddFrameReceived(EventHandler b)
+		{
+			EventHandler eventHandler = frameReceived;
+			while (true)
+			{
+				EventHandler eventHandler2 = eventHandler;
+				EventHandler eventHandler3 = (EventHandler)Delegate.Combine(eventHandler2, b);
+				eventHandler = Interlocked.CompareExchange(ref frameReceived, eventHandler3, eventHandler2);
+				if (eventHandler == eventHandler2)
+				{
+					break;
+				}
+			}
+		}
+
+		public void RemoveFrameReceived(EventHandler b)
+		{
+			EventHandler eventHandler = frameReceived;
+			while (true)
+			{
+				EventHandler eventHandler2 = eventHandler;
+				EventHandler eventHandler3 = (EventHandler)Delegate.Remove(eventHandler2, b);
+				eventHandler = Interlocked.CompareExchange(ref frameReceived, eventHandler3, eventHandler2);
+				if (eventHandler == eventHandler2)
+				{
+					break;
+				}
+			}
+		}
+
+		public string[] GetPortNames()
+		{
+			return portNames;
+		}
+
+		public void SetPortNames(string[] b)
+		{
+			portNames = b;
+		}
+
+		public bool IsOpen()
+		{
+			return Transport.IsConnected();
+		}
+
+		private void OnStatusChanged(EventArgs b)
+		{
+			statusChanged?.Invoke(this, b);
+		}
+
+		private void OnFrameReceived(FrameEntity b)
+		{
+			frameReceived?.Invoke(this, b);
+		}
+
+		public DeviceLink()
+		{
+			receiveBuffer = new List<byte>();
+			syncRoot = new object();
+			LastBuffer = new byte[64];
+			workBuffer = new byte[2048];
+			pendingBytes = new List<byte>();
+			Frame = new FrameEntity();
+			Transport = new HidReader(HandleReport);
+		}
+
+		private void HandleReport(object b, ReportEventArgs o)
+		{
+			byte[] report = o.Data;
+			if (!GetPaused())
+			{
+				int num = 1;
+				Frame.Heard = report[num++];
+				Frame.FunctionID = (FrameFunction)report[num++];
+				Frame.SetLengt(report[num++]);
+				Buffer.BlockCopy(report, num, Frame.FrameData, 0, (int)Frame.Lenght);
+				num += Frame.Lenght;
+				Frame.Sum = report[num++];
+				OnFrameReceived(Frame);
+			}
+			Buffer.BlockCopy(report, 1, LastBuffer, 0, report.Length - 1);
+			HasNewData = true;
+			LastBuffer = report;
+		}
+
+		public void OpenPort()
+		{
+			Transport.FindDevices();
+		}
+
+		public void ClosePort()
+		{
+			Transport.ConnectDevice();
+		}
+
+		public void FlushPort()
+		{
+			Transport.Flush();
+		}
+
+		public bool SendPacket(byte[] b)
+		{
+			return Transport.WriteReport(b, b.Length) == ChannelResult.Success;
+		}
+	}
+}

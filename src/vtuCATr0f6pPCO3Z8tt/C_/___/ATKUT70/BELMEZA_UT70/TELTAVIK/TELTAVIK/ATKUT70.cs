@@ -1,0 +1,622 @@
+using Serial;
+using DeviceCommands;
+using System;
+using System.Collections.Generic;
+using System.Text;
+
+namespace TELTAVIK
+{
+    public class ATKUT70
+    {
+        private DeviceCommander m_uart;
+        private Parameter parameter;
+        private DeviceLink analysisData;
+        private int numstep;
+
+        /// <summary>
+        /// 参数
+        /// </summary>
+        public Parameter Parameter
+        {
+            get { return parameter; }
+            set { parameter = value; }
+        }
+
+        /// <summary>
+        /// 接收CV数据事件
+        /// </summary>
+        public event Action<List<CVDataModel>> ReceCVDataEvent;
+        /// <summary>
+        /// 接收FCP协议数据
+        /// </summary>
+        private event Action<byte[]> ReceFCPPowerProtocolData;
+        /// <summary>
+        /// 接收SCP协议数据
+        /// </summary>
+        private event Action<byte[]> ReceSCPPowerProtocolData;
+        /// <summary>
+        /// 接收AFC协议数据
+        /// </summary>
+        private event Action<byte[]> ReceAFCPowerProtocolData;
+        /// <summary>
+        /// 接收VOOC协议数据
+        /// </summary>
+        private event Action<byte[]> ReceVOOCProtocolData;
+        /// <summary>
+        /// 接收PD协议数据
+        /// </summary>
+        private event Action<byte[]> RecePDProtocolData;
+        /// <summary>
+        /// 接收DASH协议数据
+        /// </summary>
+        private event Action<byte[]> ReceDASHProtocolData;
+        /// <summary>
+        /// 接收E-Marker数据
+        /// </summary>
+        private event Action<byte[]> ReceEMarkerData;
+        /// <summary>
+        /// 接收协议描述数据
+        /// </summary>
+        public event Action<string> ProtocolDescEvent;
+        /// <summary>
+        /// 接收PIN数据事件
+        /// </summary>
+        public event Action<bool> PinEvent;
+        /// <summary>
+        /// 设备型号，固件版本号事件
+        /// </summary>
+        public event Action<byte, string> DevSNEvent;
+        /// <summary>
+        /// 设备界面改变事件
+        /// </summary>
+        public event Action<DevUI> DevUIChanageEvent;
+        /// <summary>
+        /// 快充类型事件
+        /// </summary>
+        public event Action<FastChargeType, int> FastChargeEvent;
+        /// <summary>
+        /// 快充类型描述事件
+        /// </summary>
+        public event Action<FastChargeType, bool, string> FastChargeDescEvent;
+        /// <summary>
+        /// 记录数据事件
+        /// </summary>
+        public event Action<List<float>, List<float>, int> RecordDataEvent;
+        /// <summary>
+        /// 记录组信息事件
+        /// </summary>
+        public event Action<OfflineDataGroupModel> RecordGroupInfoEvent;
+        /// <summary>
+        /// 采样
+        /// </summary>
+        public event Action<Frequency> FrequencyEvent;
+
+
+        /// <summary>
+        /// 接收CV数据
+        /// </summary>
+        /// <param name="b"></param>
+        private void UartRece_CVDataEvent(List<CVDataModel> b)
+        {
+            ReceCVDataEvent?.Invoke(b);
+        }
+        /// <summary>
+        /// 接收FCP数据
+        /// </summary>
+        /// <param name="b"></param>
+        private void UartRece_FCPData(byte[] b)
+        {
+            ReceFCPPowerProtocolData?.Invoke(b);
+        }
+        /// <summary>
+        /// 接收SCP数据
+        /// </summary>
+        /// <param name="b"></param>
+        private void UartRece_SCPData(byte[] b)
+        {
+            ReceSCPPowerProtocolData?.Invoke(b);
+        }
+        /// <summary>
+        /// 接收AFC数据
+        /// </summary>
+        private void UartRece_AFCData(byte[] b)
+        {
+            ReceAFCPowerProtocolData?.Invoke(b);
+        }
+        /// <summary>
+        /// 接收VOOC数据
+        /// </summary>
+        /// <param name="b"></param>
+        private void UartRece_VOOCData(byte[] b)
+        {
+            ReceVOOCProtocolData?.Invoke(b);
+        }
+        /// <summary>
+        /// 接收PD数据
+        /// </summary>
+        /// <param name="b"></param>
+        private void UartRece_PDData(byte[] b)
+        {
+            RecePDProtocolData?.Invoke(b);
+        }
+        /// <summary>
+        /// 接收DASH数据
+        /// </summary>
+        /// <param name="b"></param>
+        private void UartRece_DASHData(byte[] b)
+        {
+            ReceDASHProtocolData?.Invoke(b);
+        }
+        /// <summary>
+        /// 接收E-Marker数据
+        /// </summary>
+        /// <param name="b"></param>
+        private void UartRece_EMarkerData(byte[] b)
+        {
+            ReceEMarkerData?.Invoke(b);
+        }
+        /// <summary>
+        /// 接收协议描述数据
+        /// </summary>
+        /// <param name="b"></param>
+        private void UartRece_ProtocolDesc(string b)
+        {
+            ProtocolDescEvent?.Invoke(b);
+        }
+        /// <summary>
+        /// 接收PIN数据
+        /// </summary>
+        /// <param name="b"></param>
+        private void UartRece_Pin(bool b)
+        {
+            PinEvent?.Invoke(b);
+        }
+        /// <summary>
+        /// 设备型号，固件版本号
+        /// </summary>
+        /// <param name="b"></param>
+        private void UartRece_DevSN(byte b, string o)
+        {
+            DevSNEvent?.Invoke(b, o);
+        }
+        /// <summary>
+        /// 设备界面改变
+        /// </summary>
+        /// <param name="b"></param>
+        private void UartRece_DevUIChanage(DevUI b)
+        {
+            DevUIChanageEvent?.Invoke(b);
+        }
+
+        /// <summary>
+        /// 接收快充类型
+        /// </summary>
+        /// <param name="b"></param>
+        /// <param name="o"></param>
+        private void UartRece_FastChargeEvent(FastChargeType b, int o)
+        {
+            FastChargeEvent?.Invoke(b, o);
+        }
+
+        /// <summary>
+        /// 快充类型描述
+        /// </summary>
+        /// <param name="b"></param>
+        /// <param name="o"></param>
+        /// <param name="x"></param>
+        private void UartRece_FastChargeDescEvent(FastChargeType b, bool o, string x)
+        {
+            FastChargeDescEvent?.Invoke(b, o, x);
+        }
+        /// <summary>
+        /// 记录数据事件
+        /// </summary>
+        /// <param name="b"></param>
+        /// <param name="o"></param>
+        /// <param name="x"></param>
+        private void UartRece_RecordDataEvent(List<float> b, List<float> o, int x)
+        {
+            RecordDataEvent?.Invoke(b, o, x);
+        }
+        /// <summary>
+        /// 记录组信息事件
+        /// </summary>
+        private void UartRece_RecordGroupInfoEvent(OfflineDataGroupModel b)
+        {
+            RecordGroupInfoEvent?.Invoke(b);
+        }
+        /// <summary>
+        /// 采样
+        /// </summary>
+        private void UartRece_FrequencyEvent(Frequency b)
+        {
+            FrequencyEvent?.Invoke(b);
+        }
+
+        /// <summary>
+        /// ATKUT70
+        /// </summary>
+        public ATKUT70()
+        {
+            analysisData = new DeviceLink();
+            parameter = new Parameter();
+            m_uart = new DeviceCommander(analysisData, parameter);
+            analysisData.AddStatusChanged(InforEvents);
+            analysisData.AddFrameReceived(Face);
+        }
+
+        /// <summary>
+        /// 连接设备
+        /// </summary>
+        /// <returns></returns>
+        public bool ConnDev()
+        {
+            analysisData.OpenPort();
+            return analysisData.IsOpen();
+        }
+
+        /// <summary>
+        /// 断开设备
+        /// </summary>
+        public void Disconnect()
+        {
+           analysisData.FlushPort();
+        }
+        /// <summary>
+        /// 连接状态
+        /// </summary>
+        public bool ConnState
+        {
+            get { return analysisData.IsOpen(); }
+        }
+        /// <summary>
+        /// PIN（PD协议模式下有效）
+        /// </summary>
+        /// <param name="val">空闲1，休眠0</param>
+        public bool Pin(byte val = 1)
+        {
+            return m_uart.SetPin(val);
+        }
+
+        /// <summary>
+        /// 获取设备型号，固件版本号
+        /// </summary>
+        /// <returns></returns>
+        public bool GetDevVer()
+        {
+            return m_uart.RequestVersion();
+        }
+
+        /// <summary>
+        /// 获取界面
+        /// </summary>
+        /// <returns></returns>
+        public bool GetDevUI()
+        {
+            return m_uart.SendFaceData(0, 0, 0, 0);
+        }
+        /// <summary>
+        /// 设置界面
+        /// </summary>
+        /// <param name="devUI"></param>
+        /// <returns></returns>
+        public bool SetDevUI(DevUI devUI)
+        {
+            return m_uart.SendFaceData(System.Convert.ToByte(devUI), 0x01, 0x01, 0x01);
+        }
+
+        /// <summary>
+        /// 获取采样(Record=true时无效)
+        /// </summary>
+        /// <returns></returns>
+        public bool GetFrequency()
+        {
+            return m_uart.RequestPreciseRecords();
+        }
+
+        /// <summary>
+        /// 获取记录组信息
+        /// </summary>
+        /// <returns></returns>
+        internal bool IsDeviceReady()
+        {
+            return m_uart.RequestRecordGroupInfo();
+        }
+        /// <summary>
+        /// 开始读取记录
+        /// </summary>
+        /// <param name="b"></param>
+        /// <returns></returns>
+        internal bool RequestGroupRecords(OfflineDataGroupModel b)
+        {
+            return m_uart.WriteRecord(b.GroupIndex, b.PointNum);
+        }
+        /// <summary>
+        /// 开始删除记录
+        /// </summary>
+        /// <param name="b">组索引</param>
+        /// <returns></returns>
+        internal bool RequestGroup(byte b)
+        {
+            return m_uart.DeleteRecord(b);
+        }
+
+
+        /// <summary>
+        /// FCP协议
+        /// </summary>
+        /// <param name="fcp"></param>
+        public void SetProtocol_FCP(FCP fcp)
+        {
+            m_uart.SendFastCharge(0x01, 0x03, System.Convert.ToByte(fcp));
+        }
+        /// <summary>
+        /// QC2.0协议
+        /// </summary>
+        /// <param name="qc2"></param>
+        public void SetProtocol_QC2(QC2 qc2)
+        {
+            m_uart.SendFastCharge(0x01, 0x01, System.Convert.ToByte(qc2));
+        }
+        /// <summary>
+        /// QC3.0协议
+        /// </summary>
+        /// <param name="qc3"></param>
+        public void SetProtocol_QC3(QC3 qc3)
+        {
+            m_uart.SendFastCharge(0x01, 0x02, System.Convert.ToByte(qc3));
+        }
+        /// <summary>
+        /// SCP协议
+        /// </summary>
+        /// <param name="scp"></param>
+        public void SetProtocol_SCP(SCP scp)
+        {
+            m_uart.SendFastCharge(0x01, 0x04, System.Convert.ToByte(scp));
+        }
+        /// <summary>
+        /// PD协议
+        /// </summary>
+        /// <param name="pd"></param>
+        public void SetProtocol_PD(PD pd)
+        {
+            m_uart.SendFastCharge(0x01, 0x09, System.Convert.ToByte(pd));
+        }
+        /// <summary>
+        /// AFC协议
+        /// </summary>
+        /// <param name="afc"></param>
+        public void SetProtocol_AFC(AFC afc)
+        {
+            m_uart.SendFastCharge(0x01, 0x05, System.Convert.ToByte(afc));
+        }
+        /// <summary>
+        /// 自动识别协议
+        /// </summary>
+        public bool AutoDetectionProtocol()
+        {
+            return m_uart.SendFastCharge(0x00, 0x00, 0x00);
+        }
+        /// <summary>
+        /// 设置采样
+        /// </summary>
+        public void SetFrequency(Frequency frequency)
+        {
+            byte f = System.Convert.ToByte(frequency);
+            switch (frequency)
+            {
+                case Frequency._4SPS: m_uart.SetPreciseRecord(f, 04); break;
+                case Frequency._10SPS: m_uart.SetPreciseRecord(f, 10); break;
+                case Frequency._50SPS: m_uart.SetPreciseRecord(f, 50); break;
+                case Frequency._200SPS: m_uart.SetPreciseRecord(f, 200); break;
+                case Frequency._500SPS: m_uart.SetPreciseRecord(f, 500); break;
+                case Frequency._1000SPS: m_uart.SetPreciseRecord(f, 1000); break;
+                default: break;
+            }
+        }
+        /// <summary>
+        /// 数据重置
+        /// </summary>
+        public void ResteAH()
+        {
+            parameter.WattHours = 0;
+            parameter.AmpHours = 0;
+        }
+
+        /// <summary>
+        /// 设备连接状态
+        /// </summary>
+        /// <param name="sender"></param>
+        /// <param name="e"></param>
+        private void InforEvents(object sender, EventArgs e)
+        {
+        }
+        /// <summary>
+        /// 接收CV数据
+        /// </summary>
+        /// <param name="b"></param>
+        private void CVDataEvent(FrameEntity b)
+        {
+            List<CVDataModel> listData = new List<CVDataModel>();
+
+            int num = 1;
+            if (parameter.Frequency >= 4)
+            {
+                num = 5;
+            }
+            for (int i = 0; i < num; i++)
+            {
+                CVDataModel model = new CVDataModel();
+                model.Voltage = BitConverter.ToSingle(b.FrameData, (i * 4));
+                model.Current = BitConverter.ToSingle(b.FrameData, (i * 4) + 4 * 5);
+                model.DataPlusVoltage = BitConverter.ToUInt16(b.FrameData, (i * 2) + 4 * 10) / 10000.0f;
+                model.DataMinusVoltage = BitConverter.ToUInt16(b.FrameData, (i * 2) + 4 * 10 + 10) / 10000.0f;
+                //避免当电流为负时，电阻出现负数
+                if (model.Current == 0)
+                {
+                    model.Resistance = 0.0f;
+                }
+                else
+                {
+                    model.Resistance = Math.Abs(model.Voltage / model.Current);
+                }
+                //电阻有效值
+                if (model.Resistance > 9999)
+                {
+                    model.Resistance = 9999;
+                }
+                //功率
+                model.Power = Convert.ToSingle(model.Voltage * model.Current);
+
+                parameter.WattHours += (model.Voltage * model.Current) / (3600000.0f / parameter.LookupFrequency());
+                parameter.AmpHours += (model.Current) / (3600000.0f / parameter.LookupFrequency());
+                model.WattHours = parameter.WattHours;
+                model.AmpHours = parameter.AmpHours;
+                listData.Add(model);
+            }
+            UartRece_CVDataEvent(listData);
+        }
+
+        /// <summary>
+        /// 接收记录数据
+        /// </summary>
+        /// <param name="b"></param>
+        private void RecordDataEvents(FrameEntity b)
+        {
+            ushort len = BitConverter.ToUInt16(b.FrameData, 1);
+            for (int i = 0; i < len; i++)
+            {
+                ushort r = Convert.ToUInt16(b.FrameData[3 + i * 4] + (b.FrameData[3 + i * 4 + 1] << 8));
+                short currentDir = BitConverter.ToInt16(b.FrameData, 3 + i * 4 + 2);
+                if (currentDir == -1) { currentDir = 0; }
+            }
+            numstep += len;
+        }
+
+        /// <summary>
+        /// 获取OG信息
+        /// </summary>
+        /// <param name="b"></param>
+        private void OGInfoEvents(FrameEntity b)
+        {
+            OfflineDataGroupModel model = new OfflineDataGroupModel();
+            model.GroupNum = b.FrameData[0];
+            model.GroupIndex = b.FrameData[1];
+            model.TimeInterval = BitConverter.ToUInt32(b.FrameData, 2);
+            model.TimeTotal = BitConverter.ToUInt32(b.FrameData, 6);
+            model.PointNum = BitConverter.ToUInt16(b.FrameData, 10);
+            model.MAH = BitConverter.ToSingle(b.FrameData, 12);
+            model.MWH = BitConverter.ToSingle(b.FrameData, 16);
+            UartRece_RecordGroupInfoEvent(model);
+        }
+
+
+
+        /// <summary>
+        /// 协议解析
+        /// </summary>
+        /// <param name="sender"></param>
+        /// <param name="e"></param>
+        private void Face(object sender, EventArgs e)
+        {
+            FrameEntity cb = (e as FrameEntity);
+
+            switch (cb.FunctionID)
+            {
+                case FrameFunction.Pin:
+                    UartRece_Pin(cb.FrameData[1] == 1);
+                    break;
+                case FrameFunction.Ver:
+                    parameter.InputVoltage = cb.FrameData[0];
+                    parameter.AverageValue = cb.FrameData[1];
+                    parameter.HighVoltage = cb.FrameData[2];
+                    parameter.UpperVoltage = cb.FrameData[3];
+                    parameter.DevSN = System.Text.Encoding.ASCII.GetString(cb.FrameData, 4, 8);
+
+                    UartRece_DevSN(parameter.HighVoltage, parameter.DevSN);
+                    break;
+                case FrameFunction.FaceData:
+                    parameter.SampleNumber = cb.FrameData[0];
+                    parameter.NominalMode = cb.FrameData[1];
+                    parameter.NoiseSetting = cb.FrameData[2];
+                    //取ns高6位
+                    parameter.ColorValue = Convert.ToByte(parameter.NoiseSetting >> 2);
+                    //取ns低2位
+                    parameter.ThemeIndex = Convert.ToByte(parameter.NoiseSetting & 0x3);
+
+                    UartRece_DevUIChanage((DevUI)parameter.SampleNumber);
+                    break;
+                case FrameFunction.CVData:
+                    CVDataEvent(cb);
+                    break;
+                case FrameFunction.FastCharge:
+                    FastChargeType fastChar = FastChargeType.Err;
+                    if (Enum.TryParse(cb.FrameData[1].ToString(), out fastChar))
+                    {
+                        fastChar = (FastChargeType)cb.FrameData[1];
+                    }
+                    int val = BitConverter.ToInt32(cb.FrameData, 2);
+                    UartRece_FastChargeEvent(fastChar, val);
+                    break;
+                case FrameFunction.FastChargeDes:
+                    FastChargeType fastChar1 = FastChargeType.Err;
+
+                    parameter.FastCharge_QN = cb.FrameData[0];
+                    parameter.FastCharge_M = cb.FrameData[1];
+                    byte[] v = new byte[cb.Lenght - 2];
+                    Buffer.BlockCopy(cb.FrameData, 2, v, 0, v.Length);
+                    parameter.FastCharge_str = System.Text.Encoding.Default.GetString(v);
+
+                    if (Enum.TryParse(parameter.FastCharge_QN.ToString(), out fastChar1))
+                    {
+                        fastChar1 = (FastChargeType)parameter.FastCharge_QN;
+                    }
+                    UartRece_FastChargeDescEvent(fastChar1, parameter.FastCharge_M == 1, parameter.FastCharge_str);
+                    break;
+                case FrameFunction.FCPData:
+                    UartRece_FCPData(cb.FrameData);
+                    break;
+                case FrameFunction.SCPData:
+                    UartRece_SCPData(cb.FrameData);
+                    break;
+                case FrameFunction.AFCData:
+                    UartRece_AFCData(cb.FrameData);
+                    break;
+                case FrameFunction.VOOC:
+                    UartRece_VOOCData(cb.FrameData);
+                    break;
+                case FrameFunction.PD:
+                    UartRece_PDData(cb.FrameData);
+                    break;
+                case FrameFunction.DASH:
+                    UartRece_DASHData(cb.FrameData);
+                    break;
+                case FrameFunction.E_Marker:
+                    UartRece_EMarkerData(cb.FrameData);
+                    break;
+                case FrameFunction.Record:
+                    RecordDataEvents(cb);
+                    break;
+                case FrameFunction.RecordGroupInfo:
+                    OGInfoEvents(cb);
+                    break;
+                case FrameFunction.Eeprom:
+                    byte[] bs = new byte[48];
+                    Buffer.BlockCopy(cb.FrameData, 2, bs, 0, 48);
+                    parameter.GetDataBytes().AddRange(bs);
+                    break;
+                case FrameFunction.PreciseRecords:
+                    Frequency fre = Frequency.Err;
+                    parameter.Frequency = cb.FrameData[1];
+                    if (Enum.TryParse(parameter.Frequency.ToString(), out fre))
+                    {
+                        fre = (Frequency)(byte)parameter.Frequency;
+                    }
+                    UartRece_FrequencyEvent(fre);
+                    break;
+                default:
+                    break;
+            }
+        }
+    }
+}
