@@ -106,7 +106,7 @@ namespace TELTAVIK
                     return true;
                 }
 
-                m_data = Utilities.ByteHelper.GetSubBytes(buf.ToArray(), offset, m_lenght);
+                m_data = Utilities.ByteHelper.SubArray(buf.ToArray(), offset, m_lenght);
 
                 offset += m_lenght;
 

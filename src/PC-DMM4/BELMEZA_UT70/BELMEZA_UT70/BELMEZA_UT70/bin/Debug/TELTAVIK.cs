@@ -451,7 +451,7 @@ namespace Serial
 
 		public bool IsOpen()
 		{
-			return Transport.IsConnected();
+			return Transport.IsConnected;
 		}
 
 		private void OnStatusChanged(EventArgs b)
@@ -506,7 +506,7 @@ namespace Serial
 
 		public void FlushPort()
 		{
-			Transport.Flush();
+			Transport.DisconnectDevice();
 		}
 
 		public bool SendPacket(byte[] b)

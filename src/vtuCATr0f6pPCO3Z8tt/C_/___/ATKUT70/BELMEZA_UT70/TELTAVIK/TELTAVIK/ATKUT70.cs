@@ -275,7 +275,7 @@ namespace TELTAVIK
         /// <param name="val">空闲1，休眠0</param>
         public bool Pin(byte val = 1)
         {
-            return m_uart.SetPin(val);
+            return m_uart.SendPin(val);
         }
 
         /// <summary>

@@ -1,0 +1,9 @@
+namespace OcusGNY1F8iiHWGacM
+{
+    internal enum ChannelResult
+    {
+        Success,
+        DeviceNotFound,
+        NotConnected
+    }
+}
