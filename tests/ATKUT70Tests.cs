@@ -3,6 +3,7 @@ using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Threading;
 using Xunit;
 
 namespace TELTAVIK.Tests
@@ -56,6 +57,73 @@ namespace TELTAVIK.Tests
                 Console.SetOut(console);
             }
             Assert.Contains("not found", output.ToString());
+        }
+
+        [Fact]
+        public void GetDevVerRaisesTheVersion()
+        {
+            using (new StandIn("--version 7 --text UT70A123"))
+            {
+                ATKUT70 device = Connect();
+                BlockingCollection<string> versions = new BlockingCollection<string>();
+                device.DevSNEvent += (version, text) => versions.Add(version + " " + text);
+                Assert.True(device.GetDevVer());
+                Assert.Equal("7 UT70A123", Next(versions));
+            }
+        }
+
+        [Fact]
+        public void PinRaisesTheLevel()
+        {
+            using (new StandIn())
+            {
+                ATKUT70 device = Connect();
+                BlockingCollection<bool> levels = new BlockingCollection<bool>();
+                device.PinEvent += levels.Add;
+                Assert.True(device.Pin(0));
+                Assert.False(Next(levels));
+                Assert.True(device.Pin(1));
+                Assert.True(Next(levels));
+            }
+        }
+
+        [Fact]
+        public void SetDevUIIsWhatGetDevUIGives()
+        {
+            using (new StandIn())
+            {
+                ATKUT70 device = Connect();
+                BlockingCollection<DevUI> screens = new BlockingCollection<DevUI>();
+                device.DevUIChanageEvent += screens.Add;
+                Assert.True(device.SetDevUI(DevUI.WAVEFORM));
+                Assert.Equal(DevUI.WAVEFORM, Next(screens));
+                Assert.True(device.GetDevUI());
+                Assert.Equal(DevUI.WAVEFORM, Next(screens));
+            }
+        }
+
+        [Fact]
+        public void SetFrequencyChangesTheSamplesOfAReading()
+        {
+            using (new StandIn("--volts 5 --amps 2"))
+            {
+                ATKUT70 device = Connect();
+                BlockingCollection<Frequency> rates = new BlockingCollection<Frequency>();
+                BlockingCollection<List<CVDataModel>> readings = new BlockingCollection<List<CVDataModel>>();
+                device.FrequencyEvent += rates.Add;
+                device.ReceCVDataEvent += readings.Add;
+                device.SetFrequency(Frequency._1000SPS);
+                Assert.Equal(Frequency._1000SPS, Next(rates));
+                Assert.True(device.GetFrequency());
+                Assert.Equal(Frequency._1000SPS, Next(rates));
+                Assert.Equal(5, device.Parameter.Frequency);
+
+                while (readings.TryTake(out _)) { }
+                List<CVDataModel> reading = Next(readings);
+                Assert.Equal(5, reading.Count);
+                // 1000 SPS: a sample stands for 1 ms
+                Assert.Equal(5 * 2 / 3600000.0, reading[1].WattHours - reading[0].WattHours, 8);
+            }
         }
 
         [Fact]
@@ -115,6 +183,27 @@ namespace TELTAVIK.Tests
                 BlockingCollection<List<CVDataModel>> readings = new BlockingCollection<List<CVDataModel>>();
                 device.ReceCVDataEvent += readings.Add;
                 Assert.Equal(resistance, Next(readings).Single().Resistance);
+            }
+        }
+
+        [Fact]
+        public void RequestsFailWhenTheTesterIsGone()
+        {
+            using (StandIn standIn = new StandIn())
+            {
+                ATKUT70 device = Connect();
+                device.Disconnect();
+                Assert.False(device.GetDevVer());
+
+                Assert.True(device.ConnDev());
+                Assert.True(device.GetDevVer());
+                standIn.Stop();
+                for (int i = 0; i < 100 && device.ConnState; i++)
+                {
+                    Thread.Sleep(20);
+                }
+                Assert.False(device.ConnState);
+                Assert.False(device.GetDevVer());
             }
         }
     }

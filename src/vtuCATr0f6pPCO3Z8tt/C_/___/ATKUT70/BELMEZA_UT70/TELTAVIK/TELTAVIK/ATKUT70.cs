@@ -617,6 +617,11 @@ namespace TELTAVIK
                 default:
                     break;
             }
+            //应答已到，结束等待
+            if (cb.FunctionID == m_uart.GetLastFunction())
+            {
+                m_uart.SetResponseReceived(true);
+            }
         }
     }
 }
