@@ -40,7 +40,7 @@ namespace TELTAVIK.Tests
         }
 
         [Fact]
-        public void FindsNoTesterInAnEmptyRoot()
+        public void FindsNoTesterWhereThereIsNone()
         {
             Directory.Delete(StandIn.NewRoot());
             TextWriter console = Console.Out;
