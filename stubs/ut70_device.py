@@ -101,7 +101,6 @@ def main():
     parser.add_argument("--dminus", type=float, default=0.6, help="D- volts")
     parser.add_argument("--version", type=int, default=1, help="version byte")
     parser.add_argument("--text", default="UT70V1.0", help="8-character version text")
-    parser.add_argument("--serial", default="UT70-0001")
     parser.add_argument("command", nargs=argparse.REMAINDER)
     options = parser.parse_args()
 
@@ -113,7 +112,7 @@ def main():
     os.makedirs(sysfs, exist_ok=True)
     os.makedirs(os.path.join(root, "dev"), exist_ok=True)
     with open(os.path.join(sysfs, "uevent"), "w") as f:
-        f.write("HID_ID=0003:000019F5:00006666\nHID_NAME=ALIENTEK ATK-UT70\nHID_UNIQ=%s\n" % options.serial)
+        f.write("HID_ID=0003:000019F5:00006666\nHID_NAME=ALIENTEK ATK-UT70\nHID_UNIQ=UT70-0001\n")
     node = os.path.join(root, "dev/hidraw0")
     if os.path.lexists(node):
         os.remove(node)
