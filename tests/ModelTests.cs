@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Globalization;
 using System.Threading;
 using Xunit;
@@ -35,6 +36,15 @@ namespace TELTAVIK.Tests
             frame.End = 0xFF;
             // 0xEE + 0x70 + 4 + 1 + 5 + 0xE8 + 3 = 0x253
             Assert.Equal(new byte[] { 0xEE, 0x70, 4, 1, 5, 0xE8, 0x03, 0x53, 0xFF }, frame.GetBuffer());
+        }
+
+        [Fact]
+        public void EqualDeviceInfosAreOneInAHashSet()
+        {
+            HashSet<HidDeviceInfo> devices = new HashSet<HidDeviceInfo>();
+            devices.Add(new HidDeviceInfo(0x19F5, 0x6666, 1, "UT70A123", "/dev/hidraw0"));
+            devices.Add(new HidDeviceInfo(0x19F5, 0x6666, 1, "UT70A123", "/dev/hidraw0"));
+            Assert.Single(devices);
         }
     }
 }

@@ -127,7 +127,7 @@ namespace TELTAVIK
         [MethodImpl(MethodImplOptions.NoInlining)]
         public override int GetHashCode()
         {
-            return base.GetHashCode();
+            return vendorId ^ (productId << 16) ^ protocolVersion ^ (serialNumber == null ? 0 : serialNumber.GetHashCode());
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
