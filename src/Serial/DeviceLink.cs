@@ -1,0 +1,194 @@
+using System;
+using System.Collections.Generic;
+using System.Threading;
+using TELTAVIK;
+using OcusGNY1F8iiHWGacM;
+using ReportEvents;
+using DeviceReader;
+
+namespace Serial
+{
+	internal class DeviceLink
+	{
+		public HidReader Link;
+
+		private List<byte> receiveBuffer;
+
+		private bool paused;
+
+		private EventHandler statusChanged;
+
+		private EventHandler frameReceived;
+
+		private string[] portNames;
+
+		private List<byte> pendingBytes;
+
+		private object syncRoot;
+
+		public FrameEntity Frame;
+
+		public HidReader Transport;
+
+		public bool HasNewData;
+
+		public byte[] LastBuffer;
+
+		private byte[] workBuffer;
+
+		public List<byte> GetReceiveBuffer()
+		{
+			return receiveBuffer;
+		}
+
+		public void SetReceiveBuffer(List<byte> b)
+		{
+			receiveBuffer = b;
+		}
+
+		public bool GetPaused()
+		{
+			return paused;
+		}
+
+		public void SetPaused(bool b)
+		{
+			paused = b;
+		}
+
+		public void AddStatusChanged(EventHandler b)
+		{
+			EventHandler eventHandler = statusChanged;
+			while (true)
+			{
+				EventHandler eventHandler2 = eventHandler;
+				EventHandler eventHandler3 = (EventHandler)Delegate.Combine(eventHandler2, b);
+				eventHandler = Interlocked.CompareExchange(ref statusChanged, eventHandler3, eventHandler2);
+				if (eventHandler == eventHandler2)
+				{
+					break;
+				}
+			}
+		}
+
+		public void RemoveStatusChanged(EventHandler b)
+		{
+			EventHandler eventHandler = statusChanged;
+			while (true)
+			{
+				EventHandler eventHandler2 = eventHandler;
+				EventHandler eventHandler3 = (EventHandler)Delegate.Remove(eventHandler2, b);
+				eventHandler = Interlocked.CompareExchange(ref statusChanged, eventHandler3, eventHandler2);
+				if (eventHandler == eventHandler2)
+				{
+					break;
+				}
+			}
+		}
+
+		public void AddFrameReceived(EventHandler b)
+		{
+			EventHandler eventHandler = frameReceived;
+			while (true)
+			{
+				EventHandler eventHandler2 = eventHandler;
+				EventHandler eventHandler3 = (EventHandler)Delegate.Combine(eventHandler2, b);
+				eventHandler = Interlocked.CompareExchange(ref frameReceived, eventHandler3, eventHandler2);
+				if (eventHandler == eventHandler2)
+				{
+					break;
+				}
+			}
+		}
+
+		public void RemoveFrameReceived(EventHandler b)
+		{
+			EventHandler eventHandler = frameReceived;
+			while (true)
+			{
+				EventHandler eventHandler2 = eventHandler;
+				EventHandler eventHandler3 = (EventHandler)Delegate.Remove(eventHandler2, b);
+				eventHandler = Interlocked.CompareExchange(ref frameReceived, eventHandler3, eventHandler2);
+				if (eventHandler == eventHandler2)
+				{
+					break;
+				}
+			}
+		}
+
+		public string[] GetPortNames()
+		{
+			return portNames;
+		}
+
+		public void SetPortNames(string[] b)
+		{
+			portNames = b;
+		}
+
+		public bool IsOpen()
+		{
+			return Transport.IsConnected;
+		}
+
+		private void OnStatusChanged(EventArgs b)
+		{
+			statusChanged?.Invoke(this, b);
+		}
+
+		private void OnFrameReceived(FrameEntity b)
+		{
+			frameReceived?.Invoke(this, b);
+		}
+
+		public DeviceLink()
+		{
+			receiveBuffer = new List<byte>();
+			syncRoot = new object();
+			LastBuffer = new byte[64];
+			workBuffer = new byte[2048];
+			pendingBytes = new List<byte>();
+			Frame = new FrameEntity();
+			Transport = new HidReader(HandleReport);
+		}
+
+		private void HandleReport(object b, ReportEventArgs o)
+		{
+			byte[] report = o.Data;
+			if (!GetPaused())
+			{
+				int num = 1;
+				Frame.Heard = report[num++];
+				Frame.FunctionID = (FrameFunction)report[num++];
+				Frame.SetLengt(report[num++]);
+				Buffer.BlockCopy(report, num, Frame.FrameData, 0, (int)Frame.Lenght);
+				num += Frame.Lenght;
+				Frame.Sum = report[num++];
+				OnFrameReceived(Frame);
+			}
+			Buffer.BlockCopy(report, 1, LastBuffer, 0, report.Length - 1);
+			HasNewData = true;
+			LastBuffer = report;
+		}
+
+		public void OpenPort()
+		{
+			Transport.FindDevices();
+		}
+
+		public void ClosePort()
+		{
+			Transport.ConnectDevice();
+		}
+
+		public void FlushPort()
+		{
+			Transport.DisconnectDevice();
+		}
+
+		public bool SendPacket(byte[] b)
+		{
+			return Transport.WriteReport(b, b.Length) == ChannelResult.Success;
+		}
+	}
+}
