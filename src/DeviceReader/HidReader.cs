@@ -2,10 +2,11 @@ using System;
 using System.Collections.Generic;
 using System.Runtime.CompilerServices;
 using TELTAVIK;
-using OcusGNY1F8iiHWGacM;
-using x6gKlEgcB22rtIP26D;
+using ChannelResults;
+using HidDevices;
 using StatusEvents;
 using ReportEvents;
+using Resources;
 
 namespace DeviceReader
 {
@@ -61,17 +62,17 @@ namespace DeviceReader
         {
             if (selectedDevice == null)
             {
-                Console.WriteLine(VDOB4AXK8uvvKXKILw.StringResources.XFBYctEOw9(202));
+                Console.WriteLine(StringResources.GetString(202));
             }
             else if (hidDevice.bnEBPpVWPE())
             {
                 hidDevice.sYhBQMipEZ();
-                Console.WriteLine(VDOB4AXK8uvvKXKILw.StringResources.XFBYctEOw9(218));
+                Console.WriteLine(StringResources.GetString(218));
             }
             else
             {
                 hidDevice.UKoB1FM2Qi(selectedDevice.DevicePath);
-                Console.WriteLine(VDOB4AXK8uvvKXKILw.StringResources.XFBYctEOw9(230));
+                Console.WriteLine(StringResources.GetString(230));
             }
         }
 
@@ -80,12 +81,12 @@ namespace DeviceReader
         {
             if (selectedDevice == null)
             {
-                Console.WriteLine(VDOB4AXK8uvvKXKILw.StringResources.XFBYctEOw9(202));
+                Console.WriteLine(StringResources.GetString(202));
             }
             else if (hidDevice.bnEBPpVWPE())
             {
                 hidDevice.sYhBQMipEZ();
-                Console.WriteLine(VDOB4AXK8uvvKXKILw.StringResources.XFBYctEOw9(218));
+                Console.WriteLine(StringResources.GetString(218));
             }
         }
 
@@ -108,18 +109,18 @@ namespace DeviceReader
             RecreateDevice();
             if (hidDevice.bnEBPpVWPE())
             {
-                Console.WriteLine(VDOB4AXK8uvvKXKILw.StringResources.XFBYctEOw9(242));
+                Console.WriteLine(StringResources.GetString(242));
                 ConnectDevice();
             }
             deviceList = hidDevice.b04B5yHx6Z();
             if (deviceList != null && deviceList.Count != 0)
             {
                 selectedDevice = deviceList[0];
-                Console.WriteLine(VDOB4AXK8uvvKXKILw.StringResources.XFBYctEOw9(270));
+                Console.WriteLine(StringResources.GetString(270));
             }
             else
             {
-                Console.WriteLine(VDOB4AXK8uvvKXKILw.StringResources.XFBYctEOw9(284));
+                Console.WriteLine(StringResources.GetString(284));
                 return ChannelResult.DeviceNotFound;
             }
             if (!hidDevice.bnEBPpVWPE())
@@ -176,7 +177,7 @@ namespace DeviceReader
             if (hidDevice.bnEBPpVWPE())
             {
                 hidDevice.sYhBQMipEZ();
-                Console.WriteLine(VDOB4AXK8uvvKXKILw.StringResources.XFBYctEOw9(218));
+                Console.WriteLine(StringResources.GetString(218));
             }
         }
     }

@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Threading;
 using TELTAVIK;
-using OcusGNY1F8iiHWGacM;
+using ChannelResults;
 using ReportEvents;
 using DeviceReader;
 

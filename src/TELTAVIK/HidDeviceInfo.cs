@@ -1,5 +1,6 @@
 using System;
 using System.Runtime.CompilerServices;
+using Resources;
 
 namespace TELTAVIK
 {
@@ -104,13 +105,13 @@ namespace TELTAVIK
         [MethodImpl(MethodImplOptions.NoInlining)]
         public HidDeviceInfo()
         {
-            devName = VDOB4AXK8uvvKXKILw.StringResources.XFBYctEOw9(176);
+            devName = StringResources.GetString(176);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         public HidDeviceInfo(ushort vID, ushort pID, ushort ver, string serialString, string path)
         {
-            devName = VDOB4AXK8uvvKXKILw.StringResources.XFBYctEOw9(176);
+            devName = StringResources.GetString(176);
             vendorId = vID;
             productId = pID;
             protocolVersion = ver;

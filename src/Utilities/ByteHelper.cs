@@ -3,6 +3,7 @@ using System.Runtime.CompilerServices;
 using System.Runtime.InteropServices;
 using System.Text;
 using System.Windows.Forms;
+using Resources;
 
 namespace Utilities
 {
@@ -17,7 +18,7 @@ namespace Utilities
         [MethodImpl(MethodImplOptions.NoInlining)]
         public static byte[] HexToBytes(string hex)
         {
-            hex = hex.Replace(VDOB4AXK8uvvKXKILw.StringResources.XFBYctEOw9(300), "");
+            hex = hex.Replace(StringResources.GetString(300), "");
             byte[] array = new byte[hex.Length / 2];
             int num = 0;
             for (int i = 0; i < hex.Length; i += 2)
@@ -28,7 +29,7 @@ namespace Utilities
                 }
                 catch (Exception ex)
                 {
-                    MessageBox.Show(ex.ToString(), VDOB4AXK8uvvKXKILw.StringResources.XFBYctEOw9(306));
+                    MessageBox.Show(ex.ToString(), StringResources.GetString(306));
                 }
             }
             return array;
@@ -44,7 +45,7 @@ namespace Utilities
             }
             catch (Exception ex)
             {
-                MessageBox.Show(ex.ToString(), VDOB4AXK8uvvKXKILw.StringResources.XFBYctEOw9(306));
+                MessageBox.Show(ex.ToString(), StringResources.GetString(306));
             }
             return result;
         }
@@ -100,7 +101,7 @@ namespace Utilities
             StringBuilder stringBuilder = new StringBuilder();
             for (int i = 0; i < bytes.Length; i++)
             {
-                stringBuilder.Append(bytes[i].ToString(VDOB4AXK8uvvKXKILw.StringResources.XFBYctEOw9(318)) + VDOB4AXK8uvvKXKILw.StringResources.XFBYctEOw9(300));
+                stringBuilder.Append(bytes[i].ToString(StringResources.GetString(318)) + StringResources.GetString(300));
             }
             return stringBuilder.ToString();
         }
@@ -108,7 +109,7 @@ namespace Utilities
         [MethodImpl(MethodImplOptions.NoInlining)]
         public static string FormatTime(float milliseconds)
         {
-            return Math.Floor(milliseconds / 60000f).ToString(VDOB4AXK8uvvKXKILw.StringResources.XFBYctEOw9(326)) + VDOB4AXK8uvvKXKILw.StringResources.XFBYctEOw9(0) + Math.Floor((milliseconds % 60000f / 1000f)).ToString(VDOB4AXK8uvvKXKILw.StringResources.XFBYctEOw9(326)) + VDOB4AXK8uvvKXKILw.StringResources.XFBYctEOw9(0) + Math.Floor((milliseconds % 60000f % 1000f)).ToString(VDOB4AXK8uvvKXKILw.StringResources.XFBYctEOw9(334));
+            return Math.Floor(milliseconds / 60000f).ToString(StringResources.GetString(326)) + StringResources.GetString(0) + Math.Floor((milliseconds % 60000f / 1000f)).ToString(StringResources.GetString(326)) + StringResources.GetString(0) + Math.Floor((milliseconds % 60000f % 1000f)).ToString(StringResources.GetString(334));
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -123,8 +124,8 @@ namespace Utilities
         {
             fileName = "";
             OpenFileDialog openFileDialog = new OpenFileDialog();
-            openFileDialog.InitialDirectory = Application.StartupPath + VDOB4AXK8uvvKXKILw.StringResources.XFBYctEOw9(344);
-            openFileDialog.Filter = VDOB4AXK8uvvKXKILw.StringResources.XFBYctEOw9(360);
+            openFileDialog.InitialDirectory = Application.StartupPath + StringResources.GetString(344);
+            openFileDialog.Filter = StringResources.GetString(360);
             openFileDialog.Multiselect = false;
             if (openFileDialog.ShowDialog() != DialogResult.OK)
             {

@@ -1,6 +1,6 @@
 using System.Runtime.CompilerServices;
 
-namespace VDOB4AXK8uvvKXKILw
+namespace Resources
 {
     /// <summary>
     /// 字符串表，按偏移取
@@ -8,7 +8,7 @@ namespace VDOB4AXK8uvvKXKILw
     internal class StringResources
     {
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public static string XFBYctEOw9(int offset)
+        public static string GetString(int offset)
         {
             switch (offset)
             {

@@ -4,11 +4,11 @@ using System.IO;
 using System.Runtime.CompilerServices;
 using System.Threading;
 using TELTAVIK;
-using OcusGNY1F8iiHWGacM;
+using ChannelResults;
 using StatusEvents;
 using ReportEvents;
 
-namespace x6gKlEgcB22rtIP26D
+namespace HidDevices
 {
     /// <summary>
     /// Linux hidraw 设备：在 sysfs 中查找 UT70，收发 64 字节报告。

@@ -1,4 +1,4 @@
-namespace OcusGNY1F8iiHWGacM
+namespace ChannelResults
 {
     internal enum ChannelResult
     {
