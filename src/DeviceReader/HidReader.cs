@@ -33,7 +33,7 @@ namespace DeviceReader
             [MethodImpl(MethodImplOptions.NoInlining)]
             get
             {
-                return hidDevice != null && hidDevice.bnEBPpVWPE();
+                return hidDevice != null && hidDevice.IsOpen();
             }
         }
 
@@ -51,10 +51,10 @@ namespace DeviceReader
         private void InitializeDevice(EventHandler<ReportEventArgs> handler)
         {
             hidDevice = new HidDevice();
-            hidDevice.JPkBX5QW48.SetReportID(0);
-            hidDevice.burBSnXVq2(handler);
+            hidDevice.Report.SetReportID(0);
+            hidDevice.AddReportReceived(handler);
             dataReceivedHandler = handler;
-            hidDevice.pvKBcYHmPl(OnDeviceReport);
+            hidDevice.AddStatusChanged(OnDeviceReport);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -64,14 +64,14 @@ namespace DeviceReader
             {
                 Console.WriteLine(StringResources.GetString(202));
             }
-            else if (hidDevice.bnEBPpVWPE())
+            else if (hidDevice.IsOpen())
             {
-                hidDevice.sYhBQMipEZ();
+                hidDevice.Close();
                 Console.WriteLine(StringResources.GetString(218));
             }
             else
             {
-                hidDevice.UKoB1FM2Qi(selectedDevice.DevicePath);
+                hidDevice.Open(selectedDevice.DevicePath);
                 Console.WriteLine(StringResources.GetString(230));
             }
         }
@@ -83,9 +83,9 @@ namespace DeviceReader
             {
                 Console.WriteLine(StringResources.GetString(202));
             }
-            else if (hidDevice.bnEBPpVWPE())
+            else if (hidDevice.IsOpen())
             {
-                hidDevice.sYhBQMipEZ();
+                hidDevice.Close();
                 Console.WriteLine(StringResources.GetString(218));
             }
         }
@@ -94,9 +94,9 @@ namespace DeviceReader
         private void RecreateDevice()
         {
             hidDevice = new HidDevice();
-            hidDevice.JPkBX5QW48.SetReportID(0);
-            hidDevice.burBSnXVq2(dataReceivedHandler);
-            hidDevice.pvKBcYHmPl(OnDeviceReport);
+            hidDevice.Report.SetReportID(0);
+            hidDevice.AddReportReceived(dataReceivedHandler);
+            hidDevice.AddStatusChanged(OnDeviceReport);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -104,15 +104,15 @@ namespace DeviceReader
         {
             if (hidDevice != null)
             {
-                hidDevice.sYhBQMipEZ();
+                hidDevice.Close();
             }
             RecreateDevice();
-            if (hidDevice.bnEBPpVWPE())
+            if (hidDevice.IsOpen())
             {
                 Console.WriteLine(StringResources.GetString(242));
                 ConnectDevice();
             }
-            deviceList = hidDevice.b04B5yHx6Z();
+            deviceList = hidDevice.GetDevices();
             if (deviceList != null && deviceList.Count != 0)
             {
                 selectedDevice = deviceList[0];
@@ -123,7 +123,7 @@ namespace DeviceReader
                 Console.WriteLine(StringResources.GetString(284));
                 return ChannelResult.DeviceNotFound;
             }
-            if (!hidDevice.bnEBPpVWPE())
+            if (!hidDevice.IsOpen())
             {
                 ConnectDevice();
             }
@@ -134,7 +134,7 @@ namespace DeviceReader
         internal ChannelResult WriteReport(byte[] data, int length)
         {
             responseData.Clear();
-            if (!hidDevice.bnEBPpVWPE())
+            if (!hidDevice.IsOpen())
             {
                 return ChannelResult.NotConnected;
             }
@@ -143,7 +143,7 @@ namespace DeviceReader
             int copyLength = 0;
             copyLength = ((length <= report.reportBuffer.Length - 1) ? length : (report.reportBuffer.Length - 1));
             Buffer.BlockCopy(data, 0, report.reportBuffer, 1, copyLength);
-            return hidDevice.WegB3FC1Cr(report);
+            return hidDevice.Write(report);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -174,9 +174,9 @@ namespace DeviceReader
         [MethodImpl(MethodImplOptions.NoInlining)]
         public void ReleaseDevice()
         {
-            if (hidDevice.bnEBPpVWPE())
+            if (hidDevice.IsOpen())
             {
-                hidDevice.sYhBQMipEZ();
+                hidDevice.Close();
                 Console.WriteLine(StringResources.GetString(218));
             }
         }

@@ -22,7 +22,7 @@ namespace HidDevices
 
         private const int ReportLength = 64;
 
-        public HidReportData JPkBX5QW48;
+        public HidReportData Report;
 
         private EventHandler<ReportEventArgs> reportReceived;
 
@@ -37,29 +37,29 @@ namespace HidDevices
         [MethodImpl(MethodImplOptions.NoInlining)]
         public HidDevice()
         {
-            JPkBX5QW48 = new HidReportData();
+            Report = new HidReportData();
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public void burBSnXVq2(EventHandler<ReportEventArgs> handler)
+        public void AddReportReceived(EventHandler<ReportEventArgs> handler)
         {
             reportReceived += handler;
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public void pvKBcYHmPl(EventHandler<StatusEventArgs> handler)
+        public void AddStatusChanged(EventHandler<StatusEventArgs> handler)
         {
             statusChanged += handler;
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public bool bnEBPpVWPE()
+        public bool IsOpen()
         {
             return readStream != null;
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public List<HidDeviceInfo> b04B5yHx6Z()
+        public List<HidDeviceInfo> GetDevices()
         {
             List<HidDeviceInfo> devices = new List<HidDeviceInfo>();
             string root = Environment.GetEnvironmentVariable("UT70_HID_ROOT") ?? "";
@@ -99,11 +99,11 @@ namespace HidDevices
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public ChannelResult UKoB1FM2Qi(string path)
+        public ChannelResult Open(string path)
         {
             try
             {
-                writeStream = new FileStream(path, FileMode.Open, FileAccess.Write, FileShare.ReadWrite, JPkBX5QW48.reportBuffer.Length);
+                writeStream = new FileStream(path, FileMode.Open, FileAccess.Write, FileShare.ReadWrite, Report.reportBuffer.Length);
                 readStream = new FileStream(path, FileMode.Open, FileAccess.Read, FileShare.ReadWrite, ReportLength);
             }
             catch (Exception)
@@ -120,7 +120,7 @@ namespace HidDevices
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public ChannelResult WegB3FC1Cr(HidReportData report)
+        public ChannelResult Write(HidReportData report)
         {
             FileStream stream = writeStream;
             if (stream == null)
@@ -140,7 +140,7 @@ namespace HidDevices
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public void sYhBQMipEZ()
+        public void Close()
         {
             FileStream stream = Interlocked.Exchange(ref readStream, null);
             if (stream == null)
@@ -166,13 +166,13 @@ namespace HidDevices
             while (ReadReport(stream, buffer) && stream == readStream)
             {
                 byte[] report = new byte[ReportLength + 1];
-                report[0] = JPkBX5QW48.reportBuffer[0];
+                report[0] = Report.reportBuffer[0];
                 Buffer.BlockCopy(buffer, 0, report, 1, ReportLength);
                 reportReceived?.Invoke(this, new ReportEventArgs(report));
             }
             if (stream == readStream)
             {
-                sYhBQMipEZ();
+                Close();
             }
         }
 
