@@ -147,12 +147,12 @@ namespace DeviceCommands
             return SendAndWait(TELTAVIK.FrameFunction.FaceData, data);
         }
 
-        public bool SendFastCharge(byte value1, byte value2, byte value3)
+        public bool SendFastCharge(byte mode, byte protocol, byte option)
         {
             byte[] data = new byte[4];
-            data[0] = value1;
-            data[1] = value2;
-            data[2] = value3;
+            data[0] = mode;
+            data[1] = protocol;
+            data[2] = option;
             return SendOnly(TELTAVIK.FrameFunction.FastCharge, data);
         }
 
@@ -175,13 +175,13 @@ namespace DeviceCommands
             return SendAndWait(TELTAVIK.FrameFunction.PreciseRecords, data);
         }
 
-        public bool SetPreciseRecord(byte group, ushort index)
+        public bool SetPreciseRecord(byte rate, ushort samplesPerSecond)
         {
             byte[] data = new byte[4];
             data[0] = 1;
-            data[1] = group;
-            data[2] = Convert.ToByte(index & 0xff);
-            data[3] = Convert.ToByte(index >> 8);
+            data[1] = rate;
+            data[2] = Convert.ToByte(samplesPerSecond & 0xff);
+            data[3] = Convert.ToByte(samplesPerSecond >> 8);
 
             return SendAndWait(TELTAVIK.FrameFunction.PreciseRecords, data);
         }
@@ -208,13 +208,13 @@ namespace DeviceCommands
             return SendAndWait(TELTAVIK.FrameFunction.RecordDel, data);
         }
 
-        public bool WriteRecord(byte group, ushort index)
+        public bool RequestRecords(byte group, ushort pointCount)
         {
             byte[] data = new byte[4];
             data[0] = 0;
             data[1] = group;
-            data[2] = Convert.ToByte(index & 0xff);
-            data[3] = Convert.ToByte(index >> 8);
+            data[2] = Convert.ToByte(pointCount & 0xff);
+            data[3] = Convert.ToByte(pointCount >> 8);
             return SendAndWait(TELTAVIK.FrameFunction.Record, data);
         }
     }

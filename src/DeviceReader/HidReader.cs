@@ -26,7 +26,7 @@ namespace DeviceReader
 
         private EventHandler<ReportEventArgs> dataReceivedHandler;
 
-        public event EventHandler<StatusEventArgs> ReportReceived;
+        public event EventHandler<StatusEventArgs> StatusChanged;
 
         public bool IsConnected
         {
@@ -54,7 +54,7 @@ namespace DeviceReader
             hidDevice.Report.SetReportID(0);
             hidDevice.AddReportReceived(handler);
             dataReceivedHandler = handler;
-            hidDevice.AddStatusChanged(OnDeviceReport);
+            hidDevice.AddStatusChanged(OnStatusChanged);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -96,7 +96,7 @@ namespace DeviceReader
             hidDevice = new HidDevice();
             hidDevice.Report.SetReportID(0);
             hidDevice.AddReportReceived(dataReceivedHandler);
-            hidDevice.AddStatusChanged(OnDeviceReport);
+            hidDevice.AddStatusChanged(OnStatusChanged);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -147,9 +147,9 @@ namespace DeviceReader
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        internal void OnDeviceReport(object sender, StatusEventArgs e)
+        internal void OnStatusChanged(object sender, StatusEventArgs e)
         {
-            ReportReceived?.Invoke(this, e);
+            StatusChanged?.Invoke(this, e);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]

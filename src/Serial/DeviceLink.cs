@@ -181,7 +181,7 @@ namespace Serial
 			Transport.ConnectDevice();
 		}
 
-		public void FlushPort()
+		public void DisconnectPort()
 		{
 			Transport.DisconnectDevice();
 		}

@@ -10,7 +10,7 @@ namespace TELTAVIK
     {
         private DeviceCommander m_uart;
         private Parameter parameter;
-        private DeviceLink analysisData;
+        private DeviceLink deviceLink;
         private int numstep;
 
         /// <summary>
@@ -238,11 +238,11 @@ namespace TELTAVIK
         /// </summary>
         public ATKUT70()
         {
-            analysisData = new DeviceLink();
+            deviceLink = new DeviceLink();
             parameter = new Parameter();
-            m_uart = new DeviceCommander(analysisData, parameter);
-            analysisData.AddStatusChanged(InforEvents);
-            analysisData.AddFrameReceived(Face);
+            m_uart = new DeviceCommander(deviceLink, parameter);
+            deviceLink.AddStatusChanged(InforEvents);
+            deviceLink.AddFrameReceived(ParseFrame);
         }
 
         /// <summary>
@@ -251,8 +251,8 @@ namespace TELTAVIK
         /// <returns></returns>
         public bool ConnDev()
         {
-            analysisData.OpenPort();
-            return analysisData.IsOpen();
+            deviceLink.OpenPort();
+            return deviceLink.IsOpen();
         }
 
         /// <summary>
@@ -260,14 +260,14 @@ namespace TELTAVIK
         /// </summary>
         public void Disconnect()
         {
-           analysisData.FlushPort();
+           deviceLink.DisconnectPort();
         }
         /// <summary>
         /// 连接状态
         /// </summary>
         public bool ConnState
         {
-            get { return analysisData.IsOpen(); }
+            get { return deviceLink.IsOpen(); }
         }
         /// <summary>
         /// PIN（PD协议模式下有效）
@@ -318,7 +318,7 @@ namespace TELTAVIK
         /// 获取记录组信息
         /// </summary>
         /// <returns></returns>
-        internal bool IsDeviceReady()
+        internal bool RequestRecordGroupInfo()
         {
             return m_uart.RequestRecordGroupInfo();
         }
@@ -329,14 +329,14 @@ namespace TELTAVIK
         /// <returns></returns>
         internal bool RequestGroupRecords(OfflineDataGroupModel b)
         {
-            return m_uart.WriteRecord(b.GroupIndex, b.PointNum);
+            return m_uart.RequestRecords(b.GroupIndex, b.PointNum);
         }
         /// <summary>
         /// 开始删除记录
         /// </summary>
         /// <param name="b">组索引</param>
         /// <returns></returns>
-        internal bool RequestGroup(byte b)
+        internal bool DeleteGroupRecords(byte b)
         {
             return m_uart.DeleteRecord(b);
         }
@@ -517,7 +517,7 @@ namespace TELTAVIK
         /// </summary>
         /// <param name="sender"></param>
         /// <param name="e"></param>
-        private void Face(object sender, EventArgs e)
+        private void ParseFrame(object sender, EventArgs e)
         {
             FrameEntity cb = (e as FrameEntity);
 
