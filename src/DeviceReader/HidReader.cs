@@ -140,8 +140,7 @@ namespace DeviceReader
             }
             HidReportData report = new HidReportData();
             report.SetReportID(0);
-            int copyLength = 0;
-            copyLength = ((length <= report.reportBuffer.Length - 1) ? length : (report.reportBuffer.Length - 1));
+            int copyLength = (length <= report.reportBuffer.Length - 1) ? length : report.reportBuffer.Length - 1;
             Buffer.BlockCopy(data, 0, report.reportBuffer, 1, copyLength);
             return hidDevice.Write(report);
         }
@@ -162,12 +161,12 @@ namespace DeviceReader
         public static bool Delay(int milliseconds)
         {
             DateTime start = DateTime.Now;
-            double elapsed = 0.0;
+            double elapsed;
             do
             {
                 elapsed = (DateTime.Now - start).TotalMilliseconds;
             }
-            while (elapsed < (double)milliseconds);
+            while (elapsed < milliseconds);
             return true;
         }
 

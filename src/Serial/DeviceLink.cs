@@ -161,7 +161,7 @@ namespace Serial
 				Frame.Heard = report[num++];
 				Frame.FunctionID = (FrameFunction)report[num++];
 				Frame.SetLengt(report[num++]);
-				Buffer.BlockCopy(report, num, Frame.FrameData, 0, (int)Frame.Lenght);
+				Buffer.BlockCopy(report, num, Frame.FrameData, 0, Frame.Lenght);
 				num += Frame.Lenght;
 				Frame.Sum = report[num++];
 				OnFrameReceived(Frame);

@@ -348,7 +348,7 @@ namespace TELTAVIK
         /// <param name="fcp"></param>
         public void SetProtocol_FCP(FCP fcp)
         {
-            m_uart.SendFastCharge(0x01, 0x03, System.Convert.ToByte(fcp));
+            m_uart.SendFastCharge(0x01, (byte)FastChargeType.FCP, System.Convert.ToByte(fcp));
         }
         /// <summary>
         /// QC2.0协议
@@ -356,7 +356,7 @@ namespace TELTAVIK
         /// <param name="qc2"></param>
         public void SetProtocol_QC2(QC2 qc2)
         {
-            m_uart.SendFastCharge(0x01, 0x01, System.Convert.ToByte(qc2));
+            m_uart.SendFastCharge(0x01, (byte)FastChargeType.QC2, System.Convert.ToByte(qc2));
         }
         /// <summary>
         /// QC3.0协议
@@ -364,7 +364,7 @@ namespace TELTAVIK
         /// <param name="qc3"></param>
         public void SetProtocol_QC3(QC3 qc3)
         {
-            m_uart.SendFastCharge(0x01, 0x02, System.Convert.ToByte(qc3));
+            m_uart.SendFastCharge(0x01, (byte)FastChargeType.QC3, System.Convert.ToByte(qc3));
         }
         /// <summary>
         /// SCP协议
@@ -372,7 +372,7 @@ namespace TELTAVIK
         /// <param name="scp"></param>
         public void SetProtocol_SCP(SCP scp)
         {
-            m_uart.SendFastCharge(0x01, 0x04, System.Convert.ToByte(scp));
+            m_uart.SendFastCharge(0x01, (byte)FastChargeType.SCP, System.Convert.ToByte(scp));
         }
         /// <summary>
         /// PD协议
@@ -380,7 +380,7 @@ namespace TELTAVIK
         /// <param name="pd"></param>
         public void SetProtocol_PD(PD pd)
         {
-            m_uart.SendFastCharge(0x01, 0x09, System.Convert.ToByte(pd));
+            m_uart.SendFastCharge(0x01, (byte)FastChargeType.PD, System.Convert.ToByte(pd));
         }
         /// <summary>
         /// AFC协议
@@ -388,7 +388,7 @@ namespace TELTAVIK
         /// <param name="afc"></param>
         public void SetProtocol_AFC(AFC afc)
         {
-            m_uart.SendFastCharge(0x01, 0x05, System.Convert.ToByte(afc));
+            m_uart.SendFastCharge(0x01, (byte)FastChargeType.AFC, System.Convert.ToByte(afc));
         }
         /// <summary>
         /// 自动识别协议
@@ -440,7 +440,7 @@ namespace TELTAVIK
             List<CVDataModel> listData = new List<CVDataModel>();
 
             int num = 1;
-            if (parameter.Frequency >= 4)
+            if (parameter.Frequency >= (byte)Frequency._500SPS)
             {
                 num = 5;
             }
@@ -466,7 +466,7 @@ namespace TELTAVIK
                     model.Resistance = 9999;
                 }
                 //功率
-                model.Power = Convert.ToSingle(model.Voltage * model.Current);
+                model.Power = model.Voltage * model.Current;
 
                 parameter.WattHours += (model.Voltage * model.Current) / (3600000.0f / parameter.LookupFrequency());
                 parameter.AmpHours += (model.Current) / (3600000.0f / parameter.LookupFrequency());
@@ -610,7 +610,7 @@ namespace TELTAVIK
                     parameter.Frequency = cb.FrameData[1];
                     if (Enum.TryParse(parameter.Frequency.ToString(), out fre))
                     {
-                        fre = (Frequency)(byte)parameter.Frequency;
+                        fre = (Frequency)parameter.Frequency;
                     }
                     UartRece_FrequencyEvent(fre);
                     break;

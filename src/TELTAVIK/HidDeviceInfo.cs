@@ -142,8 +142,7 @@ namespace TELTAVIK
             {
                 return false;
             }
-            HidDeviceInfo other = null;
-            other = (HidDeviceInfo)obj;
+            HidDeviceInfo other = (HidDeviceInfo)obj;
             if (vendorId == 0 || productId == 0 || protocolVersion == 0 || serialNumber == null)
             {
                 return false;

@@ -108,7 +108,7 @@ namespace TELTAVIK
         {
             if (m_timeInterval >= 1000)
             {
-                return ((float)m_timeInterval / 1000f).ToString() + "s";
+                return (m_timeInterval / 1000f).ToString() + "s";
             }
             else
             {
