@@ -41,9 +41,9 @@ namespace Serial
 			return receiveBuffer;
 		}
 
-		public void SetReceiveBuffer(List<byte> b)
+		public void SetReceiveBuffer(List<byte> value)
 		{
-			receiveBuffer = b;
+			receiveBuffer = value;
 		}
 
 		public bool GetPaused()
@@ -51,18 +51,18 @@ namespace Serial
 			return paused;
 		}
 
-		public void SetPaused(bool b)
+		public void SetPaused(bool value)
 		{
-			paused = b;
+			paused = value;
 		}
 
-		public void AddStatusChanged(EventHandler b)
+		public void AddStatusChanged(EventHandler handler)
 		{
 			EventHandler eventHandler = statusChanged;
 			while (true)
 			{
 				EventHandler eventHandler2 = eventHandler;
-				EventHandler eventHandler3 = (EventHandler)Delegate.Combine(eventHandler2, b);
+				EventHandler eventHandler3 = (EventHandler)Delegate.Combine(eventHandler2, handler);
 				eventHandler = Interlocked.CompareExchange(ref statusChanged, eventHandler3, eventHandler2);
 				if (eventHandler == eventHandler2)
 				{
@@ -71,13 +71,13 @@ namespace Serial
 			}
 		}
 
-		public void RemoveStatusChanged(EventHandler b)
+		public void RemoveStatusChanged(EventHandler handler)
 		{
 			EventHandler eventHandler = statusChanged;
 			while (true)
 			{
 				EventHandler eventHandler2 = eventHandler;
-				EventHandler eventHandler3 = (EventHandler)Delegate.Remove(eventHandler2, b);
+				EventHandler eventHandler3 = (EventHandler)Delegate.Remove(eventHandler2, handler);
 				eventHandler = Interlocked.CompareExchange(ref statusChanged, eventHandler3, eventHandler2);
 				if (eventHandler == eventHandler2)
 				{
@@ -86,13 +86,13 @@ namespace Serial
 			}
 		}
 
-		public void AddFrameReceived(EventHandler b)
+		public void AddFrameReceived(EventHandler handler)
 		{
 			EventHandler eventHandler = frameReceived;
 			while (true)
 			{
 				EventHandler eventHandler2 = eventHandler;
-				EventHandler eventHandler3 = (EventHandler)Delegate.Combine(eventHandler2, b);
+				EventHandler eventHandler3 = (EventHandler)Delegate.Combine(eventHandler2, handler);
 				eventHandler = Interlocked.CompareExchange(ref frameReceived, eventHandler3, eventHandler2);
 				if (eventHandler == eventHandler2)
 				{
@@ -101,13 +101,13 @@ namespace Serial
 			}
 		}
 
-		public void RemoveFrameReceived(EventHandler b)
+		public void RemoveFrameReceived(EventHandler handler)
 		{
 			EventHandler eventHandler = frameReceived;
 			while (true)
 			{
 				EventHandler eventHandler2 = eventHandler;
-				EventHandler eventHandler3 = (EventHandler)Delegate.Remove(eventHandler2, b);
+				EventHandler eventHandler3 = (EventHandler)Delegate.Remove(eventHandler2, handler);
 				eventHandler = Interlocked.CompareExchange(ref frameReceived, eventHandler3, eventHandler2);
 				if (eventHandler == eventHandler2)
 				{
@@ -121,9 +121,9 @@ namespace Serial
 			return portNames;
 		}
 
-		public void SetPortNames(string[] b)
+		public void SetPortNames(string[] value)
 		{
-			portNames = b;
+			portNames = value;
 		}
 
 		public bool IsOpen()
@@ -131,14 +131,14 @@ namespace Serial
 			return Transport.IsConnected;
 		}
 
-		private void OnStatusChanged(EventArgs b)
+		private void OnStatusChanged(EventArgs e)
 		{
-			statusChanged?.Invoke(this, b);
+			statusChanged?.Invoke(this, e);
 		}
 
-		private void OnFrameReceived(FrameEntity b)
+		private void OnFrameReceived(FrameEntity frame)
 		{
-			frameReceived?.Invoke(this, b);
+			frameReceived?.Invoke(this, frame);
 		}
 
 		public DeviceLink()
@@ -152,9 +152,9 @@ namespace Serial
 			Transport = new HidReader(HandleReport);
 		}
 
-		private void HandleReport(object b, ReportEventArgs o)
+		private void HandleReport(object sender, ReportEventArgs e)
 		{
-			byte[] report = o.Data;
+			byte[] report = e.Data;
 			if (!GetPaused())
 			{
 				int num = 1;
@@ -186,9 +186,9 @@ namespace Serial
 			Transport.DisconnectDevice();
 		}
 
-		public bool SendPacket(byte[] b)
+		public bool SendPacket(byte[] packet)
 		{
-			return Transport.WriteReport(b, b.Length) == ChannelResult.Success;
+			return Transport.WriteReport(packet, packet.Length) == ChannelResult.Success;
 		}
 	}
 }

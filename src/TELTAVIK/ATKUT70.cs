@@ -95,142 +95,142 @@ namespace TELTAVIK
         /// <summary>
         /// 接收CV数据
         /// </summary>
-        /// <param name="b"></param>
-        private void UartRece_CVDataEvent(List<CVDataModel> b)
+        /// <param name="readings"></param>
+        private void UartRece_CVDataEvent(List<CVDataModel> readings)
         {
-            ReceCVDataEvent?.Invoke(b);
+            ReceCVDataEvent?.Invoke(readings);
         }
         /// <summary>
         /// 接收FCP数据
         /// </summary>
-        /// <param name="b"></param>
-        private void UartRece_FCPData(byte[] b)
+        /// <param name="data"></param>
+        private void UartRece_FCPData(byte[] data)
         {
-            ReceFCPPowerProtocolData?.Invoke(b);
+            ReceFCPPowerProtocolData?.Invoke(data);
         }
         /// <summary>
         /// 接收SCP数据
         /// </summary>
-        /// <param name="b"></param>
-        private void UartRece_SCPData(byte[] b)
+        /// <param name="data"></param>
+        private void UartRece_SCPData(byte[] data)
         {
-            ReceSCPPowerProtocolData?.Invoke(b);
+            ReceSCPPowerProtocolData?.Invoke(data);
         }
         /// <summary>
         /// 接收AFC数据
         /// </summary>
-        private void UartRece_AFCData(byte[] b)
+        private void UartRece_AFCData(byte[] data)
         {
-            ReceAFCPowerProtocolData?.Invoke(b);
+            ReceAFCPowerProtocolData?.Invoke(data);
         }
         /// <summary>
         /// 接收VOOC数据
         /// </summary>
-        /// <param name="b"></param>
-        private void UartRece_VOOCData(byte[] b)
+        /// <param name="data"></param>
+        private void UartRece_VOOCData(byte[] data)
         {
-            ReceVOOCProtocolData?.Invoke(b);
+            ReceVOOCProtocolData?.Invoke(data);
         }
         /// <summary>
         /// 接收PD数据
         /// </summary>
-        /// <param name="b"></param>
-        private void UartRece_PDData(byte[] b)
+        /// <param name="data"></param>
+        private void UartRece_PDData(byte[] data)
         {
-            RecePDProtocolData?.Invoke(b);
+            RecePDProtocolData?.Invoke(data);
         }
         /// <summary>
         /// 接收DASH数据
         /// </summary>
-        /// <param name="b"></param>
-        private void UartRece_DASHData(byte[] b)
+        /// <param name="data"></param>
+        private void UartRece_DASHData(byte[] data)
         {
-            ReceDASHProtocolData?.Invoke(b);
+            ReceDASHProtocolData?.Invoke(data);
         }
         /// <summary>
         /// 接收E-Marker数据
         /// </summary>
-        /// <param name="b"></param>
-        private void UartRece_EMarkerData(byte[] b)
+        /// <param name="data"></param>
+        private void UartRece_EMarkerData(byte[] data)
         {
-            ReceEMarkerData?.Invoke(b);
+            ReceEMarkerData?.Invoke(data);
         }
         /// <summary>
         /// 接收协议描述数据
         /// </summary>
-        /// <param name="b"></param>
-        private void UartRece_ProtocolDesc(string b)
+        /// <param name="description"></param>
+        private void UartRece_ProtocolDesc(string description)
         {
-            ProtocolDescEvent?.Invoke(b);
+            ProtocolDescEvent?.Invoke(description);
         }
         /// <summary>
         /// 接收PIN数据
         /// </summary>
-        /// <param name="b"></param>
-        private void UartRece_Pin(bool b)
+        /// <param name="level"></param>
+        private void UartRece_Pin(bool level)
         {
-            PinEvent?.Invoke(b);
+            PinEvent?.Invoke(level);
         }
         /// <summary>
         /// 设备型号，固件版本号
         /// </summary>
-        /// <param name="b"></param>
-        private void UartRece_DevSN(byte b, string o)
+        /// <param name="version"></param>
+        private void UartRece_DevSN(byte version, string devSN)
         {
-            DevSNEvent?.Invoke(b, o);
+            DevSNEvent?.Invoke(version, devSN);
         }
         /// <summary>
         /// 设备界面改变
         /// </summary>
-        /// <param name="b"></param>
-        private void UartRece_DevUIChanage(DevUI b)
+        /// <param name="devUI"></param>
+        private void UartRece_DevUIChanage(DevUI devUI)
         {
-            DevUIChanageEvent?.Invoke(b);
+            DevUIChanageEvent?.Invoke(devUI);
         }
 
         /// <summary>
         /// 接收快充类型
         /// </summary>
-        /// <param name="b"></param>
-        /// <param name="o"></param>
-        private void UartRece_FastChargeEvent(FastChargeType b, int o)
+        /// <param name="type"></param>
+        /// <param name="value"></param>
+        private void UartRece_FastChargeEvent(FastChargeType type, int value)
         {
-            FastChargeEvent?.Invoke(b, o);
+            FastChargeEvent?.Invoke(type, value);
         }
 
         /// <summary>
         /// 快充类型描述
         /// </summary>
-        /// <param name="b"></param>
-        /// <param name="o"></param>
-        /// <param name="x"></param>
-        private void UartRece_FastChargeDescEvent(FastChargeType b, bool o, string x)
+        /// <param name="type"></param>
+        /// <param name="flag"></param>
+        /// <param name="description"></param>
+        private void UartRece_FastChargeDescEvent(FastChargeType type, bool flag, string description)
         {
-            FastChargeDescEvent?.Invoke(b, o, x);
+            FastChargeDescEvent?.Invoke(type, flag, description);
         }
         /// <summary>
         /// 记录数据事件
         /// </summary>
-        /// <param name="b"></param>
-        /// <param name="o"></param>
-        /// <param name="x"></param>
-        private void UartRece_RecordDataEvent(List<float> b, List<float> o, int x)
+        /// <param name="voltages"></param>
+        /// <param name="currents"></param>
+        /// <param name="count"></param>
+        private void UartRece_RecordDataEvent(List<float> voltages, List<float> currents, int count)
         {
-            RecordDataEvent?.Invoke(b, o, x);
+            RecordDataEvent?.Invoke(voltages, currents, count);
         }
         /// <summary>
         /// 记录组信息事件
         /// </summary>
-        private void UartRece_RecordGroupInfoEvent(OfflineDataGroupModel b)
+        private void UartRece_RecordGroupInfoEvent(OfflineDataGroupModel group)
         {
-            RecordGroupInfoEvent?.Invoke(b);
+            RecordGroupInfoEvent?.Invoke(group);
         }
         /// <summary>
         /// 采样
         /// </summary>
-        private void UartRece_FrequencyEvent(Frequency b)
+        private void UartRece_FrequencyEvent(Frequency frequency)
         {
-            FrequencyEvent?.Invoke(b);
+            FrequencyEvent?.Invoke(frequency);
         }
 
         /// <summary>
@@ -325,20 +325,20 @@ namespace TELTAVIK
         /// <summary>
         /// 开始读取记录
         /// </summary>
-        /// <param name="b"></param>
+        /// <param name="group"></param>
         /// <returns></returns>
-        internal bool RequestGroupRecords(OfflineDataGroupModel b)
+        internal bool RequestGroupRecords(OfflineDataGroupModel group)
         {
-            return m_uart.RequestRecords(b.GroupIndex, b.PointNum);
+            return m_uart.RequestRecords(group.GroupIndex, group.PointNum);
         }
         /// <summary>
         /// 开始删除记录
         /// </summary>
-        /// <param name="b">组索引</param>
+        /// <param name="groupIndex">组索引</param>
         /// <returns></returns>
-        internal bool DeleteGroupRecords(byte b)
+        internal bool DeleteGroupRecords(byte groupIndex)
         {
-            return m_uart.DeleteRecord(b);
+            return m_uart.DeleteRecord(groupIndex);
         }
 
 
@@ -434,8 +434,8 @@ namespace TELTAVIK
         /// <summary>
         /// 接收CV数据
         /// </summary>
-        /// <param name="b"></param>
-        private void CVDataEvent(FrameEntity b)
+        /// <param name="frame"></param>
+        private void CVDataEvent(FrameEntity frame)
         {
             List<CVDataModel> listData = new List<CVDataModel>();
 
@@ -447,10 +447,10 @@ namespace TELTAVIK
             for (int i = 0; i < num; i++)
             {
                 CVDataModel model = new CVDataModel();
-                model.Voltage = BitConverter.ToSingle(b.FrameData, (i * 4));
-                model.Current = BitConverter.ToSingle(b.FrameData, (i * 4) + 4 * 5);
-                model.DataPlusVoltage = BitConverter.ToUInt16(b.FrameData, (i * 2) + 4 * 10) / 10000.0f;
-                model.DataMinusVoltage = BitConverter.ToUInt16(b.FrameData, (i * 2) + 4 * 10 + 10) / 10000.0f;
+                model.Voltage = BitConverter.ToSingle(frame.FrameData, (i * 4));
+                model.Current = BitConverter.ToSingle(frame.FrameData, (i * 4) + 4 * 5);
+                model.DataPlusVoltage = BitConverter.ToUInt16(frame.FrameData, (i * 2) + 4 * 10) / 10000.0f;
+                model.DataMinusVoltage = BitConverter.ToUInt16(frame.FrameData, (i * 2) + 4 * 10 + 10) / 10000.0f;
                 //避免当电流为负时，电阻出现负数
                 if (model.Current == 0)
                 {
@@ -480,14 +480,14 @@ namespace TELTAVIK
         /// <summary>
         /// 接收记录数据
         /// </summary>
-        /// <param name="b"></param>
-        private void RecordDataEvents(FrameEntity b)
+        /// <param name="frame"></param>
+        private void RecordDataEvents(FrameEntity frame)
         {
-            ushort len = BitConverter.ToUInt16(b.FrameData, 1);
+            ushort len = BitConverter.ToUInt16(frame.FrameData, 1);
             for (int i = 0; i < len; i++)
             {
-                ushort r = Convert.ToUInt16(b.FrameData[3 + i * 4] + (b.FrameData[3 + i * 4 + 1] << 8));
-                short currentDir = BitConverter.ToInt16(b.FrameData, 3 + i * 4 + 2);
+                ushort r = Convert.ToUInt16(frame.FrameData[3 + i * 4] + (frame.FrameData[3 + i * 4 + 1] << 8));
+                short currentDir = BitConverter.ToInt16(frame.FrameData, 3 + i * 4 + 2);
                 if (currentDir == -1) { currentDir = 0; }
             }
             numstep += len;
@@ -496,17 +496,17 @@ namespace TELTAVIK
         /// <summary>
         /// 获取OG信息
         /// </summary>
-        /// <param name="b"></param>
-        private void OGInfoEvents(FrameEntity b)
+        /// <param name="frame"></param>
+        private void OGInfoEvents(FrameEntity frame)
         {
             OfflineDataGroupModel model = new OfflineDataGroupModel();
-            model.GroupNum = b.FrameData[0];
-            model.GroupIndex = b.FrameData[1];
-            model.TimeInterval = BitConverter.ToUInt32(b.FrameData, 2);
-            model.TimeTotal = BitConverter.ToUInt32(b.FrameData, 6);
-            model.PointNum = BitConverter.ToUInt16(b.FrameData, 10);
-            model.MAH = BitConverter.ToSingle(b.FrameData, 12);
-            model.MWH = BitConverter.ToSingle(b.FrameData, 16);
+            model.GroupNum = frame.FrameData[0];
+            model.GroupIndex = frame.FrameData[1];
+            model.TimeInterval = BitConverter.ToUInt32(frame.FrameData, 2);
+            model.TimeTotal = BitConverter.ToUInt32(frame.FrameData, 6);
+            model.PointNum = BitConverter.ToUInt16(frame.FrameData, 10);
+            model.MAH = BitConverter.ToSingle(frame.FrameData, 12);
+            model.MWH = BitConverter.ToSingle(frame.FrameData, 16);
             UartRece_RecordGroupInfoEvent(model);
         }
 
