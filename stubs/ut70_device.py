@@ -4,8 +4,8 @@
 It lays out <root>/sys/class/hidraw/hidraw0/device/uevent and <root>/dev/hidraw0,
 a link to a raw pseudo-terminal, so that the library's HID layer, with
 UT70_HID_ROOT=<root>, finds and opens it like a hidraw node. It reads the 65-byte
-output reports (report ID 0 first), answers them from its state as
-../shared/jobs.md says, and every 100 ms sends a CVData report of its own.
+output reports (report ID 0 first), answers them from its state in the form that
+ATKUT70.ParseFrame reads, and every 100 ms sends a CVData report of its own.
 
     python3 stubs/ut70_device.py [options] [command ...]
 

@@ -9,7 +9,7 @@ using Xunit;
 namespace TELTAVIK.Tests
 {
     /// <summary>
-    /// The jobs of ATKUT70, against the stand-in tester.
+    /// What ATKUT70 offers its callers, against the stand-in tester.
     /// </summary>
     public class ATKUT70Tests
     {
